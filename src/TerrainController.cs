@@ -114,6 +114,7 @@ public class TerrainController : MonoBehaviour
             }
         }
 
+        GroundTexture = CreateGroundTexture();
         AllRecreateGround();
     }
 

@@ -56,6 +56,7 @@ public class TerrainSlave : MonoBehaviour
         Mesh work_mesh = Filter.mesh;
         Vector3[] vertex = work_mesh.vertices;
         Controller.SetHeight(OffsetX, OffsetZ, ref vertex);
+        Controller.CreateRoadTexture(OffsetX, OffsetZ, ref RoadTexture);
         work_mesh.vertices = vertex;
         work_mesh.RecalculateBounds();
         work_mesh.RecalculateNormals();

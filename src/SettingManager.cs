@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SettingManager : MonoBehaviour
+{
+    public static SettingManager Instance;
+
+    public int Seed;
+    public float HeightCoeff;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+}
