@@ -50,6 +50,9 @@ public class DiamondSquareTests
     {
         DiamondSquareCreator creator = new DiamondSquareCreator(9);
         creator.SetValue(4, 4, 1f);
+        creator.GaussianFilter(0f);
+        Assert.Equal(1f, creator.World[4, 4]);
+        Assert.Equal(0f, creator.World[5, 4]);
         creator.GaussianFilter(1f);
 
         float max, min;

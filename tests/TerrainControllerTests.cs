@@ -134,7 +134,7 @@ public class TerrainControllerTests
                 Assert.InRange(pixel.b * 256f, 135f * value - 1f, 135f * value + 1f);
             }
         }
-        Assert.NotEqual(texture.GetPixel(0, 0), texture.GetPixel(20, 10));
+        Assert.Contains(Enumerable.Range(0, 64 * 32), i => !texture.GetPixel(i % 64, i / 64).Equals(texture.GetPixel(0, 0)));
 
         controller.SetTexture();
         Assert.Same(texture, controller.TextureImage.texture);

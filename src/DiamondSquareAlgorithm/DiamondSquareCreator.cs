@@ -55,6 +55,7 @@ namespace DiamondSquareAlgorithm
 
         public void GaussianFilter(float sigma)
         {
+            if (sigma <= 0f) return;
             int radius = (int)System.Math.Ceiling(sigma * 3f);
             float[] kernel = new float[radius * 2 + 1];
             for (int i = -radius; i <= radius; ++i)
