@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Rendering;
 
 public class TerrianGenerater : MonoBehaviour
 {
@@ -160,6 +161,7 @@ public class TerrianGenerater : MonoBehaviour
         }
 
         Mesh work_mesh = new Mesh();
+        work_mesh.indexFormat = VertexList.Count > 65535 ? IndexFormat.UInt32 : IndexFormat.UInt16;
         work_mesh.vertices = VertexList.ToArray();
         work_mesh.uv = UvList.ToArray();
         work_mesh.triangles = IndexList.ToArray();
@@ -233,6 +235,7 @@ public class TerrianGenerater : MonoBehaviour
         }
 
         Mesh work_mesh = new Mesh();
+        work_mesh.indexFormat = VertexList.Count > 65535 ? IndexFormat.UInt32 : IndexFormat.UInt16;
         work_mesh.vertices = VertexList.ToArray();
         work_mesh.uv = UvList.ToArray();
         work_mesh.triangles = IndexList.ToArray();

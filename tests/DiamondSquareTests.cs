@@ -1,6 +1,7 @@
 using System.Linq;
 using DiamondSquareAlgorithm;
 using UnityEngine;
+using UnityEngine.Rendering;
 using Xunit;
 
 public class DiamondSquareTests
@@ -22,6 +23,13 @@ public class DiamondSquareTests
             if (height < 0.08f) Assert.Equal(180f / 255f, mesh.colors[i].b, 5);
             if (height < 0.08f) Assert.Equal(0f, mesh.colors[i].r + mesh.colors[i].g);
         }
+        Assert.Equal(IndexFormat.UInt16, mesh.indexFormat);
+
+        TerrianGenerater large = Scene.CreateTerrianGenerater(257);
+        large.gameObject.SendMessage("Start");
+        mesh = large.GetComponent<MeshFilter>().mesh;
+        Assert.Equal(66049, mesh.vertices.Length);
+        Assert.Equal(IndexFormat.UInt32, mesh.indexFormat);
     }
 
     [Fact]

@@ -9,6 +9,7 @@ namespace UnityEngine
         public Vector2[] uv;
         public int[] triangles;
         public Color[] colors;
+        public Rendering.IndexFormat indexFormat;
 
         public void RecalculateNormals()
         {
@@ -84,5 +85,14 @@ namespace UnityEngine
         public void Apply()
         {
         }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum IndexFormat
+    {
+        UInt16,
+        UInt32
     }
 }
