@@ -135,9 +135,8 @@ public class PerlinNoiseTerrain : MonoBehaviour
             IndexList = new List<int>();
         }
 
-        int numX = (SizeX - 1) + 1;
-        int numY = (SizeY - 1) + 1;
-        int num = numX * numY;
+        int numX = SizeX;
+        int numY = SizeY;
 
         for (int y = 0; y < numY; ++y)
         {

@@ -233,9 +233,8 @@ public class TerrainController : MonoBehaviour
 
         
 
-        int numX = (sizeX - 1) + 1;
-        int numY = (sizeY - 1) + 1;
-        int num = numX * numY;
+        int numX = sizeX;
+        int numY = sizeY;
 
         for (int y = 0; y < numY; ++y)
         {

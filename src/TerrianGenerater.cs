@@ -139,7 +139,6 @@ public class TerrianGenerater : MonoBehaviour
 
         int numX = (Length - 1);
         int numY = (Length - 1);
-        int num = numX * numY;
 
         for (int loop_y = 0; loop_y < numY; ++loop_y)
         {
@@ -213,7 +212,6 @@ public class TerrianGenerater : MonoBehaviour
 
         int numX = (sizeX - 1);
         int numY = (sizeY - 1);
-        int num = numX * numY;
 
         for(int y = 0; y < numY; ++y)
         {
