@@ -193,8 +193,7 @@ public class TerrainController : MonoBehaviour
     private Texture2D CreateGroundTexture()
     {
         Texture2D texture = new Texture2D(TextureSizeX, TextureSizeY);
-        Texture.TextureGenerator generator;
-        generator= new Texture.TextureGenerator(TextureSizeX, TextureSizeY);
+        Texture.TextureGenerator generator = new Texture.TextureGenerator(TextureSizeX, TextureSizeY);
         generator.Octave = 4;
         generator.Persistance = 0.8f;
         generator.SetBaseColor(222, 184, 135);
@@ -205,7 +204,7 @@ public class TerrainController : MonoBehaviour
             for (int x = 0; x < colors.GetLength(0); ++x)
             {
                 Texture.Color col = colors[x, y];
-                Color col2 = new Color(((float)col.R) / 256.0f, ((float)col.G) / 256.0f, ((float)col.B) / 256.0f, 1.0f);
+                Color col2 = new Color(col.R / 256.0f, col.G / 256.0f, col.B / 256.0f, 1.0f);
                 texture.SetPixel(x, y, col2);
             }
         }
